@@ -8,8 +8,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Xml.Linq;
-using StockIndicesBL;
-using FTWebControl;
+using FT;
 using FT.UserMgmt;
 using FT.GenericBL;
 using FT.TradingBL;
@@ -247,6 +246,7 @@ public partial class Tablet_MarketWatchTablet : FT.BasePage
                     }
                     else
                     {
+                        _dtMWProfileList = FT.TradingBL.MWProcess.getMarketWatchProfiles(luser, IsTabletRequest);
                         ldr = _dtMWProfileList.Rows[0];
                         lsProfileId = ldr["ProfileId"].ToString();
                         lsProfileName = ldr["ProfileName"].ToString();
@@ -583,7 +583,7 @@ public partial class Tablet_MarketWatchTablet : FT.BasePage
                 objProfTemplate.ScripList = objScrips;
                 if (objProfTemplate.Save(lobjFTUser.UserInfo.OCProfileDBConString) == 1)
                 {
-                    Page.ClientScript.RegisterStartupScript(this.GetType(), "Add Scrip", "<script>alert('PR1')</script>");
+                    Page.ClientScript.RegisterStartupScript(this.GetType(), "Add Scrip", "<script>alert('" + MsgManager.GetMsgCodeValue("PR1") + "')</script>");
                 }
             }
             
@@ -628,7 +628,7 @@ public partial class Tablet_MarketWatchTablet : FT.BasePage
             objProfTemplate.ScripList = objScrips;
             if (objProfTemplate.Save(lobjFTUser.UserInfo.OCProfileDBConString) == 1)
             {
-                Page.ClientScript.RegisterStartupScript(this.GetType(), "Remove Scrip", "<script>alert('PR1')</script>");
+                Page.ClientScript.RegisterStartupScript(this.GetType(), "Remove Scrip", "<script>alert('" + MsgManager.GetMsgCodeValue("PR1") + "')</script>");
             }
 
         }
