@@ -34,8 +34,9 @@ check "news images follow the configured colours" \
 signin 2; open "$DESKTOP"
 check "desktop: first profile without prices, news only for a user with a news vendor" \
   '! has "divMktWatchNews" && has ">INFY</td><td></td>" && has ">Buy Qty</th>"'
-signin 1; open "$TABLET" "?PId=100&PName=Default"; open "$TABLET"
-check "tablet: a profile opened with PId comes back on the next plain open" '[[ $(field hidProfId) == 100 ]] && has ">HDFCBANK</td>"'
+signin 1; open "$TABLET" "?PId=100&PName=Default"
+curl -s -o /dev/null -b "$JAR" "$BASE/stubs/SignIn.aspx?UserCode=1"; open "$TABLET"
+check "tablet: a profile opened with PId comes back on the next plain open, from the session" '[[ $(field hidProfId) == 100 ]] && has ">HDFCBANK</td>"'
 signin 1; open "$TABLET"; sql "UPDATE Touchline SET Value = '3999.99' WHERE TokenNo = 11536 AND ColumnId = 8"; postback --data "btnRefresh=Refresh"; a=$OUT
 sql "UPDATE Touchline SET Value = '3888.88' WHERE TokenNo = 11536 AND ColumnId = 8"; postback --data "__EVENTTARGET=TimerMW"
 check "Refresh and the timer's tick load the market watch again" '[[ $a == *3999.99* ]] && has 3888.88'
