@@ -154,8 +154,8 @@ namespace FT.TradingBL
             DataTable dt = new DataTable();
             dt.Columns.Add("TokenNo");
             dt.Columns.Add("MktSegId");
-            foreach (string strId in ColsArr().Split('|'))
-                dt.Columns.Add(strId);
+            foreach (DataRow drColumn in _columns)
+                dt.Columns.Add(drColumn["ColumnId"].ToString());
             return dt;
         }
 
