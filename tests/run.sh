@@ -40,8 +40,9 @@ check "tablet: a profile opened with PId comes back on the next plain open, from
 signin 1; open "$TABLET"; sql "UPDATE Touchline SET Value = '3999.99' WHERE TokenNo = 11536 AND ColumnId = 8"; postback --data "btnRefresh=Refresh"; a=$OUT
 sql "UPDATE Touchline SET Value = '3888.88' WHERE TokenNo = 11536 AND ColumnId = 8"; postback --data "__EVENTTARGET=TimerMW"
 check "Refresh and the timer's tick load the market watch again" '[[ $a == *3999.99* ]] && has 3888.88'
-open "$TABLET" "?RefreshTime=15&wnd=Popup"
-check "RefreshTime reaches the refresh meta, wnd the market watch control" 'has "content=\"15\"" && has "class=\"MarketWatch Popup\""'
+open "$TABLET" "?RefreshTime=15&wnd=Popup&LOGINALLOWEDERROR=Login%20%26%20trading%20closed"
+check "RefreshTime reaches the refresh meta, wnd the market watch control, the login error its label as text" \
+  'has "content=\"15\"" && has "class=\"MarketWatch Popup\"" && has "Error\">Login &amp; trading closed</span>"'
 open "$TABLET" "?PId=999&PName=Missing"
 check "a profile that can't be loaded shows MW6 and is logged" 'has "market watch could not be loaded" && grep -q LoadMarketWatch "$SITE/App_Data/ErrorLog.txt"'
 
@@ -54,10 +55,10 @@ check "add a scrip: saved, PR1 alerted, shown with its prices" \
 open "$TABLET" "?Type=ADD&tkn=500209&sId=2"
 check "adding refuses a duplicate (PR6), an unknown token, and a sixth scrip (PR7)" \
   '[[ $a$b == okok ]] && has "alert('"'"'A profile holds at most 5'"'"')" && [[ $(sql "SELECT count(*) FROM ProfileScrips WHERE ProfileId = 1") == 5 ]]'
-link=$(grep -o '/Tablet/MarketWatchTablet.aspx?Type=Delete&amp;tkn=3045&amp;sId=1' <<< "$OUT")
+link=$(grep -o '/Tablet/MarketWatchTablet.aspx?Type=Delete&amp;tkn=3045&amp;sId=1' <<< "$OUT"); open "$TABLET" "/x%22y"; a=$(has '/x&quot;y?Type=Delete' && echo ok)
 open "$TABLET" "?${link#*\?}"; OUT=${OUT//&amp;/&}
 check "the Action link removes the scrip: saved, PR1 alerted, no longer shown" \
-  '[[ -n $link ]] && has "alert('"'"'The profile is saved.'"'"')" && ! has ">SBIN<" && [[ $(sql "SELECT group_concat(TokenNo) FROM ProfileScrips WHERE ProfileId = 1") == 11536,1594,2885,532540 ]]'
+  '[[ -n $link && $a == ok ]] && has "alert('"'"'The profile is saved.'"'"')" && ! has ">SBIN<" && [[ $(sql "SELECT group_concat(TokenNo) FROM ProfileScrips WHERE ProfileId = 1") == 11536,1594,2885,532540 ]]'
 signin 2; open "$TABLET" "?Type=Delete&tkn=1594&sId=1"
 check "removing the last scrip alerts PR4 and keeps it" 'has "alert('"'"'A profile keeps at least one scrip.'"'"')" && has ">INFY</td>"'
 
@@ -70,6 +71,10 @@ signin 2; open "$TABLET"; a=$(field hidAddendum)
 sql "ALTER TABLE Notices RENAME TO NoticesGone"; signin 1; open "$TABLET"; sql "ALTER TABLE NoticesGone RENAME TO Notices"
 check "no notice opens for a user who accepted all, nor when the notice query fails" \
   '[[ -z $a && -z $(field hidAddendum) ]] && has ">TCS</td>" && grep -q GetAccepetdNoticeStatus "$SITE/App_Data/ErrorLog.txt"'
+
+# Last, as changing web.config restarts the site
+sed -i /MKT_TIME_INTERVAL_LBS_STRING/d "$SITE/web.config"; sleep 2; signin 1; open "$TABLET"
+check "without the refresh interval setting the tablet hides its refresh links and still shows the profile" 'has "divAutoRefresh\" style=\"display:none" && has ">TCS</td>"'
 
 rm -f "$JAR"
 echo "$passed passed, $failed failed"

@@ -81,7 +81,7 @@ public partial class Tablet_MarketWatchTablet : FT.BasePage
                     strLMTime = dsLBSDateTime.Tables[0].Rows[0]["FinalDateTime"].ToString();
                 }
 
-                DateTime dtLocDateTime = Convert.ToDateTime(strLMTime);
+                DateTime dtLocDateTime = strLMTime == "" ? DateTime.Now : Convert.ToDateTime(strLMTime);
                 string strLocTime = DateTime.Now.ToString();
                 TimeSpan tsDiff = dtLocDateTime - DateTime.Now;
 
@@ -99,7 +99,7 @@ public partial class Tablet_MarketWatchTablet : FT.BasePage
                 PMUC.CreatePageMenu("MarketWatch");
                 if (Request["LOGINALLOWEDERROR"] != null)
                 {
-                    lblErrorTxt.Text = Request.QueryString["LOGINALLOWEDERROR"].ToString();
+                    lblErrorTxt.Text = HttpUtility.HtmlEncode(Request.QueryString["LOGINALLOWEDERROR"].ToString());
                 }
             }
 
@@ -186,7 +186,7 @@ public partial class Tablet_MarketWatchTablet : FT.BasePage
                         }
                         else
                         {
-                            strTimeIntervalArr = ConfigManager.MKT_TIME_INTERVAL_LBS_STRING.Split('|');
+                            strTimeIntervalArr = (ConfigManager.MKT_TIME_INTERVAL_LBS_STRING ?? "").Split('|');
                         }
                         if (Request.QueryString.Count > 0 && Request.QueryString["PId"] != null && Request.QueryString["PName"] != null)
                         {

@@ -75,7 +75,7 @@ public partial class UserControls_MarketWatch : System.Web.UI.UserControl
         {
             sb.Append("<tr>");
             if (showAction)
-                sb.Append(Cell("td", "Action", "<a href=\"" + Request.Path + "?Type=Delete&amp;tkn=" + dr["TokenNo"] + "&amp;sId=" + dr["MktSegId"] + "\">Remove</a>"));
+                sb.Append(Cell("td", "Action", "<a href=\"" + HttpUtility.HtmlAttributeEncode(Request.Path) + "?Type=Delete&amp;tkn=" + dr["TokenNo"] + "&amp;sId=" + dr["MktSegId"] + "\">Remove</a>"));
             foreach (string strId in ids)
                 sb.Append(Cell("td", strId, HttpUtility.HtmlEncode(dr[strId].ToString())));
             sb.Append("</tr>");
