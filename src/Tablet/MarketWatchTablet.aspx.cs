@@ -87,8 +87,8 @@ public partial class Tablet_MarketWatchTablet : FT.BasePage
 
                 Context.Session["ManagerDateTime"] = tsDiff.TotalSeconds;
             }
-            double wiezo = Convert.ToDouble(Context.Session["ManagerDateTime"]);
-            lblLastUTime.Text = DateTime.Now.AddSeconds(wiezo).ToString("hh:mm:ss tt");
+            double dblManagerTimeDiff = Convert.ToDouble(Context.Session["ManagerDateTime"]);
+            lblLastUTime.Text = DateTime.Now.AddSeconds(dblManagerTimeDiff).ToString("hh:mm:ss tt");
             IsMobileRequest = FT.Utility.IsMobileDevice();
             IsTabletRequest = FT.Utility.IsTabletDevice();
             strCSS = FT.Utility.IncludeCSS("MarketWatch");
@@ -181,8 +181,8 @@ public partial class Tablet_MarketWatchTablet : FT.BasePage
                         }
                         if (Request.QueryString.Count > 0 && Request.QueryString["RefreshTime"] != null)
                         {
-                            string RefreshPId = Request.QueryString["RefreshTime"].ToString();
-                            RefreshPeriod.Attributes.Add("content", RefreshPId);
+                            string strRefreshTime = Request.QueryString["RefreshTime"].ToString();
+                            RefreshPeriod.Attributes.Add("content", strRefreshTime);
                         }
                         else
                         {
