@@ -74,15 +74,13 @@ public partial class Tablet_MarketWatchTablet : FT.BasePage
                 string strLMTime = string.Empty;
                 string strNIName = FT.SessionManager.GetLoggedinUser.UserInfo.OCProfileDBConString;
                 string strUserCode = FT.SessionManager.GetLoggedinUser.UserCode.ToString();
-                System.Data.DataSet dsLBSDateTime = new System.Data.DataSet();
-                dsLBSDateTime = FT.TradingBL.CommonMethods.GetLBSOCDateTime(strNIName, strUserCode);
+                DataSet dsLBSDateTime = FT.TradingBL.CommonMethods.GetLBSOCDateTime(strNIName, strUserCode);
                 if (dsLBSDateTime.Tables[0].Rows.Count > 0)
                 {
                     strLMTime = dsLBSDateTime.Tables[0].Rows[0]["FinalDateTime"].ToString();
                 }
 
                 DateTime dtLocDateTime = strLMTime == "" ? DateTime.Now : Convert.ToDateTime(strLMTime);
-                string strLocTime = DateTime.Now.ToString();
                 TimeSpan tsDiff = dtLocDateTime - DateTime.Now;
 
                 Context.Session["ManagerDateTime"] = tsDiff.TotalSeconds;
@@ -283,7 +281,7 @@ public partial class Tablet_MarketWatchTablet : FT.BasePage
             DataTable dtNotices = new DataTable();
             string loginID = SessionManager.GetLoggedinUser.UserId;
             string strMemberID = SessionManager.GetLoggedinUser.GroupId;
-            objResp = new GenericResponse(); ;
+            objResp = new GenericResponse();
             objAddendum = new AddedumNotice();
             if (ConfigManager.ADDENDUM_NOTICE_DISPLAY_FLAG == "ON")
             {
@@ -328,7 +326,7 @@ public partial class Tablet_MarketWatchTablet : FT.BasePage
     }
     #endregion Page_Load event
 
-    #region Load Market Watch e
+    #region Load Market Watch
 
     private void LoadMarketWatch(string lsProfileId, string lsProfileName)
     {
