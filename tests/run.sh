@@ -20,7 +20,7 @@ check() { if eval "$2"; then passed=$((passed + 1)); else failed=$((failed + 1))
 
 for i in $(seq 120); do curl -s -o /dev/null -f "$BASE/stubs/SignIn.aspx?UserCode=1" && break; sleep 1; done
 
-# Build and open the page (issue 2)
+# Build and open the page
 signin 1; open "$TABLET"
 check "tablet: the user's profile with names, prices, tablet columns and widths, links and settings" \
   'has ">TCS</td>" && has "3450.10" && has ">Sell Price</th>" && has "width:35%" && has ">Standard</div>" && [[ $(field hidMaxScrips) == 5 ]] &&
@@ -46,7 +46,7 @@ check "RefreshTime reaches the refresh meta, wnd the market watch control, the l
 open "$TABLET" "?PId=999&PName=Missing"
 check "a profile that can't be loaded shows MW6 and is logged" 'has "market watch could not be loaded" && grep -q LoadMarketWatch "$SITE/App_Data/ErrorLog.txt"'
 
-# Add and remove scrips (issue 3)
+# Add and remove scrips
 signin 1; open "$TABLET" "?Type=ADD&tkn=1594&sId=1"; a=$(has "alert('The scrip is already in the profile.')" && echo ok)
 open "$TABLET" "?Type=ADD&tkn=1594&sId=2"; b=$(! has "alert(" && echo ok)
 open "$TABLET" "?Type=ADD&tkn=3045&sId=1"
@@ -62,7 +62,7 @@ check "the Action link removes the scrip: saved, PR1 alerted, no longer shown" \
 signin 2; open "$TABLET" "?Type=Delete&tkn=1594&sId=1"
 check "removing the last scrip alerts PR4 and keeps it" 'has "alert('"'"'A profile keeps at least one scrip.'"'"')" && has ">INFY</td>"'
 
-# Addendum notices (issue 4)
+# Addendum notices
 signin 1; open "$TABLET"; url=$(field hidURL)
 plain=$(printf 'UserId=TRADER1' | od -An -tx1 | tr -d ' \n' | tr a-f A-F)
 check "a pending notice fills hidAddendum, hidURL with an encrypted query and hidWindowName" \
